@@ -7,7 +7,7 @@ namespace KNmPliqcBD.Tests
 {
 	public class JobTests : IDisposable
 	{
-		private readonly PayrollServer.PayrollServer server = new PayrollServer.PayrollServer(0);
+		private PayrollServer.PayrollServer server = new PayrollServer.PayrollServer(0);
 		private readonly KNmPliqc appServer = new KNmPliqc();
 
 		public JobTests()
@@ -22,6 +22,17 @@ namespace KNmPliqcBD.Tests
 			Assert.Equal(0, this.appServer.ProgramLogin(new object[] { "nomina", "clave" }, out dataOut, out txtError));
 			Assert.Equal(new object[] { "nomina", "clave" }, dataOut);
 			return this.server.Sessions[0];
+		}
+
+		[Fact]
+		public void ProgramLoginSinServidorDevuelveCeroYElTextoDelError()
+		{
+			this.server.Dispose();
+			object dataOut;
+			string txtError;
+			Assert.Equal(0, this.appServer.ProgramLogin(new object[] { "nomina" }, out dataOut, out txtError));
+			Assert.Equal(0, dataOut);
+			Assert.Contains("127.0.0.1:" + this.server.Port, txtError);
 		}
 
 		[Fact]
@@ -108,6 +119,40 @@ namespace KNmPliqcBD.Tests
 			this.appServer.AS_Execute("dspEmpleados", "DELETE", ref parameters, ref ownerData);
 			Assert.Equal(new object[] { 1 }, parameters);
 			Assert.Equal("dueño", ownerData);
+		}
+
+		[Fact]
+		public void UnFalloDelServidorLlegaComoCOMExceptionConSuRazon()
+		{
+			COMException ex = Assert.Throws<COMException>(() => this.appServer.BuscarFechaServidor());
+			Assert.Equal("No hay una sesión iniciada en el servidor de aplicaciones", ex.Message);
+		}
+
+		[Fact]
+		public void TrasPerderLaSesionReingresaYReintentaODaElAvisoDeInactividad()
+		{
+			this.Login();
+			this.server.Dispose();
+			this.server = new PayrollServer.PayrollServer(this.server.Port);
+			object dataOut;
+			COMException ex = Assert.Throws<COMException>(() => this.appServer.Generic(new object[] { 1 }, out dataOut));
+			Assert.EndsWith("El tiempo de inactividad ha sido superado, por favor ingrese nuevamente", ex.Message);
+			string error;
+			Assert.Equal(1, this.appServer.EjecutarSQL(new object[] { "SELECT 1" }, out dataOut, out error));
+			Assert.Equal(new object[] { "SELECT 1" }, dataOut);
+			Assert.Equal("nomina", this.server.Sessions[0].User);
+		}
+
+		[Fact]
+		public void DisposeCierraLaSesionYAbortaUnCanalEnFalla()
+		{
+			this.Login();
+			this.appServer.Dispose();
+			Assert.True(this.server.Sessions[0].Ended);
+			this.appServer.Set_Appserver("127.0.0.1:" + this.server.Port, "KNmPliqcWCF");
+			this.server.Dispose();
+			Assert.Throws<COMException>(() => this.appServer.BuscarFechaServidor());
+			this.appServer.Dispose();
 		}
 
 		public void Dispose()
