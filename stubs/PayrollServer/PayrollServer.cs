@@ -82,9 +82,10 @@ namespace PayrollServer
 						ArraySegment<byte> bytes = encoder.WriteMessage(reply, int.MaxValue, buffers);
 						stream.WriteByte(0x06);
 						uint size = (uint)bytes.Count;
-						for (; size >= 0x80; size >>= 7)
+						while (size >= 0x80)
 						{
 							stream.WriteByte((byte)(size | 0x80));
+							size >>= 7;
 						}
 						stream.WriteByte((byte)size);
 						stream.Write(bytes.Array, bytes.Offset, bytes.Count);
