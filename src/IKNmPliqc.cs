@@ -5,7 +5,7 @@ namespace KNmPliqcBD
 	[Guid("559CD07E-0383-4CC1-864A-D753D9EC7733"), ComVisible(true)]
 	public interface IKNmPliqc
 	{
-		void Set_Appserver(string valueA, string valueB);
+		void Set_Appserver(string server, string service);
 
 		int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 

@@ -12,8 +12,8 @@ namespace KNmPliqcBD
 		private object g_data_in = null;
 		private object g_data_out = null;
 		private string g_Txterror = null;
-		private string g_valueA = null;
-		private string g_valueB = null;
+		private string g_server = null;
+		private string g_service = null;
 		private string Message = "El tiempo de inactividad ha sido superado, por favor ingrese nuevamente";
 		public object AS_ApplyUpdates(string ProviderName, object Delta, int MaxErrors, out int ErrorCount, ref object OwnerData)
 		{
@@ -457,18 +457,18 @@ namespace KNmPliqcBD
 		}
 		private void InicializaServer()
 		{
-			this.Set_Appserver(this.g_valueA, this.g_valueB);
+			this.Set_Appserver(this.g_server, this.g_service);
 			bool flag = this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1;
 			if (flag)
 			{
 				throw new COMException(this.g_Txterror);
 			}
 		}
-		public void Set_Appserver(string valueA, string valueB)
+		public void Set_Appserver(string server, string service)
 		{
-			this.g_valueA = valueA;
-			this.g_valueB = valueB;
-			ServiceWrapper<IPayrollService> serviceWrapper = new ServiceWrapper<IPayrollService>(valueA, valueB);
+			this.g_server = server;
+			this.g_service = service;
+			ServiceWrapper<IPayrollService> serviceWrapper = new ServiceWrapper<IPayrollService>(server, service);
 			this.com = serviceWrapper.Channel;
 		}
 		public void Dispose()

@@ -4,9 +4,9 @@ namespace KactusDiscovery
 	public class ServiceWrapper<T>
 	{
 		public T Channel { get; private set; }
-		public ServiceWrapper(string valueA, string valueB)
+		public ServiceWrapper(string server, string service)
 		{
-			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + valueA + "/" + valueB));
+			ChannelFactory<T> factory = new ChannelFactory<T>(new NetTcpBinding(SecurityMode.None), new EndpointAddress("net.tcp://" + server + "/" + service));
 			this.Channel = factory.CreateChannel();
 		}
 	}
