@@ -48,19 +48,16 @@ namespace KNmPliqcBD
 		}
 		public object AS_GetRecords(string ProviderName, int Count, out int RecsOut, int Options, string CommandText, ref object Params, ref object OwnerData)
 		{
-			bool flag = CommandText == null;
-			if (flag)
+			if (CommandText == null)
 			{
 				CommandText = "";
 			}
-			bool flag2 = Params is DBNull;
-			if (flag2)
+			if (Params is DBNull)
 			{
 				Params = "";
 			}
-			bool flag3 = Params is object[] && !(Params is DBNull);
 			object[] Params2;
-			if (flag3)
+			if (Params is object[] && !(Params is DBNull))
 			{
 				Params2 = (object[])Params;
 			}
@@ -100,8 +97,7 @@ namespace KNmPliqcBD
 		public object AS_DataRequest(string ProviderName, object Data)
 		{
 			object[] Data2;
-			bool flag = !(Data is DBNull);
-			if (flag)
+			if (!(Data is DBNull))
 			{
 				Data2 = (object[])Data;
 			}
@@ -458,8 +454,7 @@ namespace KNmPliqcBD
 		private void InicializaServer()
 		{
 			this.Set_Appserver(this.g_server, this.g_service);
-			bool flag = this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1;
-			if (flag)
+			if (this.ProgramLogin(this.g_data_in, out this.g_data_out, out this.g_Txterror) == 1)
 			{
 				throw new COMException(this.g_Txterror);
 			}
@@ -473,17 +468,15 @@ namespace KNmPliqcBD
 		}
 		public void Dispose()
 		{
-			bool flag = this.com != null;
-			if (flag)
+			if (this.com != null)
 			{
-				bool flag2 = ((IClientChannel)((object)this.com)).State == CommunicationState.Faulted;
-				if (flag2)
+				if (((IClientChannel)this.com).State == CommunicationState.Faulted)
 				{
-					((IClientChannel)((object)this.com)).Abort();
+					((IClientChannel)this.com).Abort();
 				}
 				else
 				{
-					((ICommunicationObject)((IClientChannel)((object)this.com))).Close();
+					((IClientChannel)this.com).Close();
 				}
 			}
 		}
