@@ -19,9 +19,7 @@ namespace KNmPliqcBD
 		{
 			try
 			{
-				object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				result = ((result != null) ? result : DBNull.Value);
-				return result;
+				return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
 			}
 			catch (FaultException ex)
 			{
@@ -30,16 +28,12 @@ namespace KNmPliqcBD
 			catch (CommunicationException)
 			{
 				this.InicializaServer();
-				object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				result = ((result != null) ? result : DBNull.Value);
-				return result;
+				return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
 			}
 			catch (TimeoutException)
 			{
 				this.InicializaServer();
-				object result = this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-				result = ((result != null) ? result : DBNull.Value);
-				return result;
+				return this.com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData) ?? DBNull.Value;
 			}
 			catch (Exception ex)
 			{
@@ -63,8 +57,7 @@ namespace KNmPliqcBD
 			}
 			else
 			{
-				Params2 = new object[1];
-				Params2[0] = Params;
+				Params2 = new object[] { Params };
 			}
 			object result;
 			try
@@ -103,8 +96,7 @@ namespace KNmPliqcBD
 			}
 			else
 			{
-				Data2 = new object[1];
-				Data2[0] = "";
+				Data2 = new object[] { "" };
 			}
 			try
 			{
@@ -260,8 +252,7 @@ namespace KNmPliqcBD
 			object[] pDataIN2;
 			if (pDataIN is DBNull)
 			{
-				pDataIN2 = new object[1];
-				pDataIN2[0] = "";
+				pDataIN2 = new object[] { "" };
 			}
 			else
 			{
@@ -341,9 +332,8 @@ namespace KNmPliqcBD
 		{
 			try
 			{
-				object[] pArrPrograma2 = (object[])pArrPrograma;
 				object[] array;
-				this.com.BuscarPathProgramaArreglo(pArrPrograma2, pStParams, pStTipUsua, pStCodUsua, out array);
+				this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out array);
 				pDataOUT = array;
 			}
 			catch (FaultException ex)
@@ -367,9 +357,7 @@ namespace KNmPliqcBD
 		{
 			try
 			{
-				object[] pDataIN2 = (object[])pDataIN;
-				int result = this.com.GenerarRMT(pDataIN2);
-				return result;
+				return this.com.GenerarRMT((object[])pDataIN);
 			}
 			catch (FaultException ex)
 			{
@@ -392,8 +380,7 @@ namespace KNmPliqcBD
 		{
 			try
 			{
-				object[] pDataIN2 = (object[])pDataIN;
-				this.com.AsignaEmpresa(pDataIN2);
+				this.com.AsignaEmpresa((object[])pDataIN);
 			}
 			catch (FaultException ex)
 			{
